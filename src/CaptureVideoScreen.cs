@@ -74,7 +74,7 @@ public class CaptureVideoScreen : GameScreen
 
 		if (videoPanel!= null) {
 
-			if (videoPanel.video.status == VideoStatus.Completed) {
+			if (videoPanel.video.status == VideoStatus.Creating) {
 				editingBackground.gameObject.SetActive(false);
 				editingInfo.localPosition = Vector3.Lerp (editingInfo.localPosition, Vector3.left * 1000, Time.deltaTime * 8);
 			} else {
@@ -128,7 +128,7 @@ public class CaptureVideoScreen : GameScreen
 
 				doubled = false;
 			} else {
-				if (newVideo.status != VideoStatus.Completed) {
+				if (newVideo.status != VideoStatus.Creating) {
 					videoPanel = VideoController.Instance.PushVideoPanel (newVideo, videoPanelEditingTarget);
 					// A video still in progress is placed directly on the editing target with no
 					// slide.

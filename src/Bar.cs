@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class Bar : MonoBehaviour
+{
+    public virtual void Initialize()
+    {
+    }
+}
