@@ -70,10 +70,10 @@ public class UIController : MonoBehaviour
         float totalPrestige = 0;
         foreach (var item in Player.Instance.items)
         {
-            // Each item group adds its level count, minus one when level zero is not empty, giving
-            // the maximum reachable prestige.
+            // Each item group adds its level count, minus one when level zero is empty, giving the
+            // maximum reachable prestige.
             totalPrestige += item.items.Length;
-            if (!item.emptyAtZeroLevel)
+            if (item.emptyAtZeroLevel)
                 totalPrestige -= 1;
         }
         int currentPrestige = LANRIDOR.GameManager.Instance.Prestige;

@@ -61,7 +61,7 @@ public class Video
 		var prestigeMultiplayer = 1f + 0.02f * GameManager.Instance.Prestige;
 		this.views = (int)(baseViews * themesMultiplier * charismaMultiplier * theme1Multiplayer * prestigeMultiplayer * CalculateThemePrecentage() + UnityEngine.Random.Range (1f, 4f));
 		// views/20 uses integer division, so 39 views gives 1. Range(1,3) adds 1 or 2.
-		this.subscribers = ((this.views / 20) + UnityEngine.Random.Range(1, 3)) * (int)(1f + 0.05f * Player.Instance.GetAbility<AdvertismentAbility>().level);
+		this.subscribers = (int)(((this.views / 20) + UnityEngine.Random.Range(1, 3)) * (1f + 0.05f * Player.Instance.GetAbility<AdvertismentAbility>().level));
 	}
 
 	float ThemeTrending(VideoTheme theme)

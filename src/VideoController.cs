@@ -117,10 +117,9 @@ public class VideoController : MonoBehaviour
             TimeSpan timeSpan = DateTime.Now.Subtract(lastGameOpeningTime);
             float totalMinutes = (float)timeSpan.TotalMinutes;
 
-            // The rate is divided by elapsed minutes, clamped to at least one; with 400 videos and
-            // 1 minute away this gives 2, and with 0 videos it gives 1, falling to 0 once more
-            // than a minute has passed.
-            additionalViews = (int)((1.0f + videos.Count / 400.0f) / Mathf.Max(totalMinutes, 1));
+            // The in-game rate of (1 + videos/4) views a minute, for at least one minute; with 4
+            // videos and 10 minutes away this gives 20.
+            additionalViews = (int)((1.0f + videos.Count / 4.0f) * Mathf.Max(totalMinutes, 1));
 
             if (additionalViews > 0)
             {
@@ -292,9 +291,7 @@ public class VideoController : MonoBehaviour
             if (add >= 1)
             {
                 LANRIDOR.GameManager.Instance.AddMoney(1);
-                // Resetting to zero discards the fractional excess above 1, so the real rate is
-                // slightly lower than the formula.
-                add = 0;
+                add -= 1;
             }
             yield return 0;
         }
