@@ -304,30 +304,39 @@ namespace StandIn
                     Sync(child.gameObject);
         }
 
+        /// <summary>Disables every behaviour below g, then destroys them, as Unity does at a scene's end.</summary>
         internal static void Destroy(GameObject g)
         {
             if (g.destroyed)
                 return;
-            foreach (Component c in g.components.ToArray())
+            List<MonoBehaviour> behaviours = new List<MonoBehaviour>();
+            Collect(g, true, behaviours);
+            foreach (MonoBehaviour b in behaviours)
             {
-                MonoBehaviour b = c as MonoBehaviour;
-                if (b != null && b.live)
+                if (b.live && !b.destroyed)
                 {
                     b.live = false;
                     b.routines.Clear();
                     Send(b, "OnDisable");
                 }
-                if (b != null && b.awoken)
-                    Send(b, "OnDestroy");
-                c.destroyed = true;
             }
-            foreach (Transform child in g.transform.children.ToArray())
-                Destroy(child.gameObject);
-            g.destroyed = true;
+            foreach (MonoBehaviour b in behaviours)
+                if (b.awoken && !b.destroyed)
+                    Send(b, "OnDestroy");
+            MarkDestroyed(g);
             if (g.transform.parent == null)
                 roots.Remove(g);
             else
                 g.transform.parent.children.Remove(g.transform);
+        }
+
+        static void MarkDestroyed(GameObject g)
+        {
+            g.destroyed = true;
+            foreach (Component c in g.components)
+                c.destroyed = true;
+            foreach (Transform child in g.transform.children)
+                MarkDestroyed(child.gameObject);
         }
 
         static readonly Dictionary<(Type, string), MethodInfo> messages = new Dictionary<(Type, string), MethodInfo>();
