@@ -43,14 +43,16 @@ public class JobTests
         Assert.False(Game.Manager.music.isPlaying);
         Assert.Null(GameObject.Find("Menu"));
 
-        string[][] trips = { new[] { "SHOP", "Shop" }, new[] { "PAUSE", "Pause" }, new[] { "MAP", "Map" }, new[] { "SKILLS", "Skills" }, new[] { "CHANNEL", "Channel" } };
+        string[][] trips = { new[] { "SHOP", "Shop", "0" }, new[] { "PAUSE", "Pause", "0" }, new[] { "MAP", "Map", "0" }, new[] { "SKILLS", "Skills", "1" }, new[] { "CHANNEL", "Channel", "1" } };
         foreach (string[] trip in trips)
         {
             Game.Do("tap " + trip[0]);
             Assert.Equal(trip[1], Game.Manager.state.ToString());
             Assert.Null(GameObject.Find("Game"));
+            Assert.Equal(float.Parse(trip[2]), Time.timeScale);
             Game.Do(trip[0] == "PAUSE" ? "tap RESUME" : "tap BACK");
             Assert.Equal(State.Game, Game.Manager.state);
+            Assert.Equal(1, Time.timeScale);
         }
     }
 

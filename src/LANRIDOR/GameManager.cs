@@ -339,7 +339,8 @@ namespace LANRIDOR
 
 		void Update ()
 		{
-			Time.timeScale = 1f;
+			if (state == GameState.Game)
+				Time.timeScale = 1f;
 		}
 
 		void OnDestroy ()
