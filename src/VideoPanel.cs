@@ -193,7 +193,7 @@ public class VideoPanel : MonoBehaviour
 				if (video.themes.Contains(VideoTheme.Shock))
 				{
 					// At ShockAbility level 0 the ban chance is 75%.
-					var chance = 0.75f - 6.5f*Player.Instance.GetAbility<ShockAbility>().level;
+					var chance = 0.75f - 0.065f*Player.Instance.GetAbility<ShockAbility>().level;
 
 					if (UnityEngine.Random.value <= chance)
 					{

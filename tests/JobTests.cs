@@ -128,6 +128,7 @@ public class JobTests
     {
         Game.Start(true);
         Game.Do("tap PLAY");
+        Player.Instance.GetAbility<ShockAbility>().level = 1;
         Video video = Game.MakeVideo("Shock", "Games");
         UnityEngine.Random.InitState(1);
         Game.Do("tap PUBLISH");

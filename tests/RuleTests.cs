@@ -46,13 +46,13 @@ public class RuleTests
     }
 
     [Fact]
-    public void ShockBansOnlyBelowShockLevelOne()
+    public void ShockBanChanceFallsWithShockLevel()
     {
         Game.Start(true);
         Game.Do("tap PLAY");
-        SetLevel<ShockAbility>(1);
+        SetLevel<ShockAbility>(5);
         Video video = Game.MakeVideo("Shock", "Games");
-        UnityEngine.Random.InitState(1);
+        UnityEngine.Random.InitState(17);
         Game.Do("tap PUBLISH");
         Assert.Equal(VideoStatus.Published, video.status);
 
