@@ -141,6 +141,7 @@ public class UIController : MonoBehaviour
             targetValue = 1;
         }
 
+        progressBarIcon.sprite = sprite;
         progressBarCoroutine = StartCoroutine(ProgressCoroutine(targetValue, duration, ignoreTimeScale));
     }
 

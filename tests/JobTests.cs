@@ -272,6 +272,9 @@ public class JobTests
         Assert.Equal("HELLO", gm.infoText.text);
         Host.Wait(3.5f);
         Assert.InRange(gm.infoText.color.a, 0.3f, 0.7f);
+        ui.progressBarIcon.sprite = new Sprite("Subscribers");
+        ui.ShowProgress(new Sprite("Views"), 0.5f, 1, false);
+        Assert.Equal("Views", ui.progressBarIcon.sprite.name);
         ui.ShowProgressBar(null, 0.2f, 0.6f, 2, false);
         Host.Wait(1);
         Assert.Equal(0.4f, ui.progressBar.FillAmount, 1);
