@@ -106,10 +106,10 @@ public class UIController : MonoBehaviour
         // state ends the animation early and destroys the panel at once.
         while (t + 1 > Time.realtimeSinceStartup && LANRIDOR.GameManager.Instance.state == LANRIDOR.GameManager.GameState.Game)
         {
-            // Lerp by deltaTime*8 is an exponential ease, not a fixed-duration tween; the panel
+            // Lerp by unscaledDeltaTime*8 is an exponential ease, not a fixed-duration tween; the panel
             // may not reach the target before it is destroyed.
-            panel.transform.position = Vector3.Lerp(panel.transform.position, channelButton.position+Vector3.down*50, Time.deltaTime*8);
-            panel.transform.localScale = Vector3.Lerp(panel.transform.localScale, Vector3.zero, Time.deltaTime*6);
+            panel.transform.position = Vector3.Lerp(panel.transform.position, channelButton.position+Vector3.down*50, Time.unscaledDeltaTime*8);
+            panel.transform.localScale = Vector3.Lerp(panel.transform.localScale, Vector3.zero, Time.unscaledDeltaTime*6);
             yield return 0;
         }
 

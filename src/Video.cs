@@ -38,6 +38,7 @@ public class Video
 
 		createdTime = DateTime.Now;
 		editingDuration = _editingDuration;
+		views = viewsCount;
 	}
 
 	public void StartEdit()

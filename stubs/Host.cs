@@ -72,6 +72,7 @@ namespace StandIn
             }
             Time.frameCount++;
             Time.realtimeSinceStartup += seconds;
+            Time.unscaledDeltaTime = seconds;
             Time.deltaTime = seconds * Time.timeScale;
             Time.time += Time.deltaTime;
 

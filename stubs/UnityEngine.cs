@@ -212,6 +212,7 @@ namespace UnityEngine
     {
         public static float timeScale = 1f;
         public static float deltaTime;
+        public static float unscaledDeltaTime;
         public static float time;
         public static float realtimeSinceStartup;
         internal static int frameCount;
