@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using PlayerPr = UnityEngine.PlayerPrefs;
 using UI = UnityEngine.UI;
 
 public class ChannelInfoScreen : GameScreen
@@ -24,7 +23,7 @@ public class ChannelInfoScreen : GameScreen
         if(!initialized)
         {
             // Falls back to the current field value when no name is saved.
-            channelName = PlayerPr.GetString("channelName", channelName);
+            channelName = PlayerPrefs.GetString("channelName", channelName);
             foreach (var e in channelNameTexts)
             {
                 e.text = channelName;
@@ -70,6 +69,6 @@ public class ChannelInfoScreen : GameScreen
 
     public void ChangeName()
     {
-        PlayerPr.SetString("channelName", channelNameTexts[0].text);
+        PlayerPrefs.SetString("channelName", channelNameTexts[0].text);
     }
 }
