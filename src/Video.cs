@@ -58,9 +58,9 @@ public class Video
 		// 2.2.
 		var themesMultiplier = 1f + 0.2f * themeTrending;
 		var charismaMultiplier = 1f + 0.025f * Player.Instance.GetAbility<CharismaAbility>().level;
-		var theme1Multiplayer = 1f + 0.05f * (ThemeTrendingAbility(themes[0].Value) + ThemeTrendingAbility(themes[1].Value));
-		var prestigeMultiplayer = 1f + 0.02f * GameManager.Instance.Prestige;
-		this.views = (int)(baseViews * themesMultiplier * charismaMultiplier * theme1Multiplayer * prestigeMultiplayer * CalculateThemePrecentage() + UnityEngine.Random.Range (1f, 4f));
+		var themeAbilityMultiplier = 1f + 0.05f * (ThemeTrendingAbility(themes[0].Value) + ThemeTrendingAbility(themes[1].Value));
+		var prestigeMultiplier = 1f + 0.02f * GameManager.Instance.Prestige;
+		this.views = (int)(baseViews * themesMultiplier * charismaMultiplier * themeAbilityMultiplier * prestigeMultiplier * CalculateThemePercentage() + UnityEngine.Random.Range (1f, 4f));
 		// views/20 uses integer division, so 39 views gives 1. Range(1,3) adds 1 or 2.
 		this.subscribers = (int)(((this.views / 20) + UnityEngine.Random.Range(1, 3)) * (1f + 0.05f * Player.Instance.GetAbility<AdvertismentAbility>().level));
 	}
@@ -86,7 +86,7 @@ public class Video
 		}
 	}
 
-	float CalculateThemePrecentage()
+	float CalculateThemePercentage()
 	{
 		return 0.9f;
 	}
