@@ -82,11 +82,10 @@ public class CaptureVideoScreen : GameScreen
 
 				if (videoPanel.video.status == VideoStatus.Editing) {
 					System.TimeSpan duration = System.DateTime.Now.Subtract(videoPanel.video.createdTime);
-					System.TimeSpan roundedDuration = new System.TimeSpan(duration.Ticks);
 
 					// Overlay alpha grows from 0 to 1 over backgroundAlphaDuration seconds since
 					// creation, e.g. duration 1 and 0.5 s elapsed gives 0.5.
-					backgroundAlphaProgress = Mathf.Clamp01((float)roundedDuration.TotalSeconds / backgroundAlphaDuration);
+					backgroundAlphaProgress = Mathf.Clamp01((float)duration.TotalSeconds / backgroundAlphaDuration);
 
 					targetBackgroundColor.a = backgroundAlphaProgress;
 

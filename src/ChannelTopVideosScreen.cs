@@ -30,8 +30,8 @@ public class ChannelTopVideosScreen : GameScreen
 
     void OnDisable()
     {
-        // The step leaves i at 0, so each pass removes the first panel until none remain.
-        for(int i = 0; i < panels.Count;i--,i++)
+        // i stays at 0, so each pass removes the first panel until none remain.
+        for(int i = 0; i < panels.Count;)
         {
             Destroy(panels[i].gameObject);
             panels.RemoveAt(i);
