@@ -124,8 +124,8 @@ public class VideoPanel : MonoBehaviour
 					var editingDuration = Player.Instance.GetAbility<MakeVideoAbility>().EditingDuration();
 					// This span equals editingDuration. Only minutes and seconds are shown, so
 					// 3700 s displays as 01:40.
-					var subs = new TimeSpan(DateTime.Now.AddSeconds(editingDuration).Subtract(DateTime.Now).Ticks);
-					buttonText.text = "CREATE VIDEO:\n" + string.Format("{0:D2}:{1:D2}",subs.Minutes, subs.Seconds);
+					var duration = new TimeSpan(DateTime.Now.AddSeconds(editingDuration).Subtract(DateTime.Now).Ticks);
+					buttonText.text = "CREATE VIDEO:\n" + string.Format("{0:D2}:{1:D2}",duration.Minutes, duration.Seconds);
 				}
 				else
 					buttonText.text = string.Empty;
