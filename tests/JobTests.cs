@@ -8,7 +8,7 @@ using UnityEngine.UI;
 using Xunit;
 using State = LANRIDOR.GameManager.GameState;
 
-/// <summary>One test a job of ../shared/JOBS.md, played on the example's scene.</summary>
+/// <summary>One test for each thing the player does, played on the example's scene.</summary>
 public class JobTests
 {
     [Fact]
